@@ -52,7 +52,7 @@ namespace ExpandCombatUI
         public bool IsHeroShowName { get; set; } = true;
 
         [SettingPropertyGroup("{=excmb_UnitInfo}unit info", GroupOrder = 2)]
-        [SettingProperty("{=excmb_IsUnitShowName_Name}has show hero name", RequireRestart = false, HintText = "{=excmb_IsUnitShowName_Desc}", Order = 1)]
+        [SettingProperty("{=excmb_IsUnitShowName_Name}has show unit name", RequireRestart = false, HintText = "{=excmb_IsUnitShowName_Desc}", Order = 1)]
         public bool IsUnitShowName { get; set; } = false;
 
         [SettingPropertyGroup("{=excmb_UnitInfo}unit info", GroupOrder = 2)]

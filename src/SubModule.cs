@@ -31,7 +31,7 @@ namespace ExpandCombatUI
 
             // The battle info bar is left out of tournaments.
             if (!mission.HasMissionBehavior<SandBox.Tournaments.MissionLogics.TournamentBehavior>())
-                mission.AddMissionBehavior(new BattleInfoLogic());
+                mission.AddMissionBehavior(new HealthDisplay());
         }
 
         protected override void OnBeforeInitialModuleScreenSetAsRoot()
@@ -69,6 +69,7 @@ namespace ExpandCombatUI
 
         public static void LogError(System.Exception e, System.Type type)
         {
+            Debug.Print("[ExpandCombatUI] " + type.Name + ": " + e);
         }
 
         public static void LogDebug(string log)
