@@ -18,7 +18,7 @@ namespace ExpandCombatUI
         {
             _agent = agent;
             hasMount = agent.HasMount;
-            isAlly = agent.Team.IsPlayerAlly;
+            IsAlly = agent.Team.IsPlayerAlly;
             UpdateStatus();
         }
 
@@ -58,7 +58,6 @@ namespace ExpandCombatUI
         private bool isEnabled = true;
         private bool isHidden = true;
         private bool hasMount;
-        private bool isAlly;
         private float distance;
         private float screenXPosition;
         private float screenYPosition;
@@ -111,19 +110,11 @@ namespace ExpandCombatUI
             }
         }
 
+        /// <summary>
+        /// The agent's side does not change, so this is set once.
+        /// </summary>
         [DataSourceProperty]
-        public bool IsAlly
-        {
-            get => isAlly;
-            set
-            {
-                if (isAlly != value)
-                {
-                    isAlly = value;
-                    OnPropertyChangedWithValue(value);
-                }
-            }
-        }
+        public bool IsAlly { get; }
 
         [DataSourceProperty]
         public float Distance
