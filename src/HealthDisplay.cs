@@ -28,6 +28,7 @@ namespace ExpandCombatUI
         public BattleInfoDisplayVM battleInfoDisplayVM;
         private MissionTime updateHealthDisplay;
         private float lastHealth;
+        private Agent lastAgent;
 
         public override void AfterStart()
         {
@@ -163,7 +164,8 @@ namespace ExpandCombatUI
                     {
                         hvm.ShowBar = true;
 
-                        if (agent.Health != lastHealth)
+                        // A new main agent's first reading counts as no change.
+                        if (agent.Health != lastHealth && agent == lastAgent)
                         {
                             var diff = agent.Health - lastHealth;
 
@@ -205,6 +207,7 @@ namespace ExpandCombatUI
                             hvm.PlayerShieldHealth = "";
                         }
                         this.lastHealth = agent.Health;
+                        this.lastAgent = agent;
                     }
                 }
                 else

@@ -43,6 +43,7 @@ namespace ExpandCombatUI
         /// </summary>
         MissionTime updateHealthDisplay;
         float lastHealth;
+        Agent lastAgent;
         public override void OnMissionTick(float dt)
         {
             try
@@ -51,12 +52,12 @@ namespace ExpandCombatUI
                 if (agent != null)
                 {
                     // Figures refresh only after the timer passes. A gain holds its text for 1
-                    // second and a steady value waits 0.5 seconds. A drop sets no timer, so the
-                    // next tick refreshes again.
+                    // second and a steady value waits 0.5 seconds, as does a new main agent's first
+                    // reading. A drop sets no timer, so the next tick refreshes again.
                     if (updateHealthDisplay.IsPast)
                     {
                         hvm.ShowBar = true;
-                        if (agent.Health != lastHealth)
+                        if (agent.Health != lastHealth && agent == lastAgent)
                         {
                             float num = agent.Health - lastHealth;
                             // Only gains are shown, so 80 rising to 95 gives "+15". A drop leaves
@@ -75,6 +76,7 @@ namespace ExpandCombatUI
                         // This is taken after the comparison, so the next refresh measures the
                         // change since this one.
                         lastHealth = agent.Health;
+                        lastAgent = agent;
 
                         // Values are truncated to whole numbers, so 57.8 of 100 shows as "57/100".
                         hvm.PlayerHealthText = ((int)agent.Health).ToString() + "/" + ((int)agent.HealthLimit).ToString();

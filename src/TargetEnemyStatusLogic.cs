@@ -81,12 +81,13 @@ namespace ExpandCombatUI
                 return;
             try
             {
-                // A hit on a mount counts as a hit on its rider.
+                // A hit on a mount counts as a hit on its rider. A riderless mount is ignored.
                 var target = affectedAgent.IsMount ? affectedAgent.RiderAgent : affectedAgent;
-                // Any further hit on the current target only extends its time, whoever lands it.
+                if (target == null) return;
+                // Any further hit on the current target only resets its time, whoever lands it.
                 if (target == PlayerTarger)
                 {
-                    DisplayMissionTime = MissionTime.SecondsFromNow(DisplayTime);
+                    DisplayMissionTime = MissionTime.SecondsFromNow(target.Health > 0 ? DisplayTime : DieDisplayTime);
                     return;
                 }
                 if (affectorAgent == Agent.Main || affectorAgent == Agent.Main.MountAgent)

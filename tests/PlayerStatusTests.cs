@@ -24,10 +24,13 @@ public class PlayerStatusTests
         GameHost host = Battle.Start();
         dynamic hud = Battle.Source("PlayerStatusDisplay");
         dynamic damage = Battle.Source("PlayerDamageDisplay");
+        // A new main agent's first reading is no gain.
+        host.Run(1 / 32f);
+        Assert.Equal("", damage.PlayerDamageText);
         host.Run(2);
 
         host.Mission.HitAgent(host.Player, host.EnemyLord, 20);
-        host.Run(1 / 32f);
+        host.Run(0.5f);
         Assert.Equal("80/100", hud.PlayerHealthText);
         Assert.Equal("", damage.PlayerDamageText);
 
@@ -38,5 +41,10 @@ public class PlayerStatusTests
         host.Mission.HitAgent(host.Player, host.EnemyLord, 100);
         host.Run(1 / 32f);
         Assert.False(hud.ShowBar);
+
+        host.Mission.MainAgent = host.Ally;
+        host.Run(1 / 32f);
+        Assert.True(hud.ShowBar);
+        Assert.Equal("", damage.PlayerDamageText);
     }
 }

@@ -37,7 +37,7 @@ public class TargetStatusTests
     }
 
     [Fact]
-    public void OthersHitsOnANewTargetAndTheSwitchesOffShowNothing()
+    public void OthersHitsOnANewTargetARiderlessHorseAndTheSwitchesOffShowNothingNew()
     {
         GameHost host = Battle.Start();
         dynamic panel = Battle.Source("TargetStatusDisplay");
@@ -60,6 +60,14 @@ public class TargetStatusTests
         {
             NativeOptions.SetConfig(NativeOptions.NativeOptionsType.FriendlyFireDamageReturnedToAttacker, 0);
         }
+
+        // A horse whose rider has fallen is no target: the shown one stays and refreshes.
+        host.Mission.HitAgent(host.Infantry, host.Player, 10);
+        host.Mission.HitAgent(host.Cavalry, host.Ally, 100);
+        host.Mission.HitAgent(host.Cavalry.MountAgent, host.Player, 10);
+        host.Mission.HitAgent(host.Infantry, host.Ally, 10);
+        host.Run(1.1f);
+        Assert.Equal(" (80/100)", panel.TargetHealthText);
     }
 
     [Fact]
@@ -80,6 +88,11 @@ public class TargetStatusTests
         host.Run(9.5f);
         Assert.True(panel.ShowTargetStatusBar);
         host.Run(1);
+        Assert.False(panel.ShowTargetStatusBar);
+
+        host.Mission.HitAgent(host.EnemyLord, host.Player, 10);
+        host.Mission.HitAgent(host.EnemyLord, host.Ally, 90);
+        host.Run(3.5f);
         Assert.False(panel.ShowTargetStatusBar);
     }
 }
