@@ -65,10 +65,10 @@ namespace ExpandCombatUI
             // grow over the mission.
             int attackerUAlive = 0;
             int defenderUAlive = 0;
-            TextObject textObject1 = new TextObject("{=5CYdyMzj}Alive");
-            TextObject textObject2 = new TextObject("{=uvjOVy5P}Routed");
-            TextObject textObject3 = new TextObject("{=bJ5SzaXp}Unconscious");
-            TextObject textObject4 = new TextObject("{=Sj9Ux8jS}Killed");
+            TextObject aliveText = new TextObject("{=5CYdyMzj}Alive");
+            TextObject routedText = new TextObject("{=uvjOVy5P}Routed");
+            TextObject unconsciousText = new TextObject("{=bJ5SzaXp}Unconscious");
+            TextObject killedText = new TextObject("{=Sj9Ux8jS}Killed");
  
 
             foreach (var agent in Mission.Current.AllAgents)
@@ -125,9 +125,9 @@ namespace ExpandCombatUI
   
             
 
-            return $"{textObject1}:{attackerUAlive}  {textObject2}:{AttackerTeamCountArr[AgentState.Routed].Count}  {textObject3}:{AttackerTeamCountArr[AgentState.Unconscious].Count}  {textObject4}:{AttackerTeamCountArr[AgentState.Killed].Count}" +
+            return $"{aliveText}:{attackerUAlive}  {routedText}:{AttackerTeamCountArr[AgentState.Routed].Count}  {unconsciousText}:{AttackerTeamCountArr[AgentState.Unconscious].Count}  {killedText}:{AttackerTeamCountArr[AgentState.Killed].Count}" +
                 " VS " +
-                $"{textObject1}:{defenderUAlive}  {textObject2}:{DefenderTeamCountArr[AgentState.Routed].Count}  {textObject3}:{DefenderTeamCountArr[AgentState.Unconscious].Count}  {textObject4}:{DefenderTeamCountArr[AgentState.Killed].Count}";
+                $"{aliveText}:{defenderUAlive}  {routedText}:{DefenderTeamCountArr[AgentState.Routed].Count}  {unconsciousText}:{DefenderTeamCountArr[AgentState.Unconscious].Count}  {killedText}:{DefenderTeamCountArr[AgentState.Killed].Count}";
         }
 
         public override void OnMissionTick(float dt)
@@ -159,8 +159,7 @@ namespace ExpandCombatUI
                 {
                     // Everything below runs only when the timer is due, so the bar, mount and
                     // shield values refresh at that rate rather than every tick.
-                    bool isUpdateDue = this.updateHealthDisplay.IsPast;
-                    if (isUpdateDue)
+                    if (this.updateHealthDisplay.IsPast)
                     {
                         hvm.ShowBar = true;
 
@@ -197,10 +196,10 @@ namespace ExpandCombatUI
                             hvm.PlayerMountHealth = "";
                         }
 
-                        MissionWeapon wml = (agent != null) ? agent.WieldedOffhandWeapon : MissionWeapon.Invalid;
-                        if (!wml.IsEmpty && wml.IsShield())
+                        MissionWeapon offhandWeapon = (agent != null) ? agent.WieldedOffhandWeapon : MissionWeapon.Invalid;
+                        if (!offhandWeapon.IsEmpty && offhandWeapon.IsShield())
                         {
-                            hvm.PlayerShieldHealth = wml.HitPoints.ToString() + "/" + wml.ModifiedMaxHitPoints.ToString();
+                            hvm.PlayerShieldHealth = offhandWeapon.HitPoints.ToString() + "/" + offhandWeapon.ModifiedMaxHitPoints.ToString();
                         }
                         else
                         {
