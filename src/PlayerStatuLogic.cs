@@ -59,12 +59,12 @@ namespace ExpandCombatUI
                         hvm.ShowBar = true;
                         if (agent.Health != lastHealth && agent == lastAgent)
                         {
-                            float num = agent.Health - lastHealth;
+                            float diff = agent.Health - lastHealth;
                             // Only gains are shown, so 80 rising to 95 gives "+15". A drop leaves
                             // the text unchanged and is absorbed into lastHealth below.
-                            if (num > 0)
+                            if (diff > 0)
                             {
-                                dvm.PlayerDamageText = (num > 0 ? "+" : "") + num.ToString();
+                                dvm.PlayerDamageText = (diff > 0 ? "+" : "") + diff.ToString();
                                 updateHealthDisplay = MissionTime.SecondsFromNow(1);
                             }
                         }
@@ -89,10 +89,10 @@ namespace ExpandCombatUI
                             hvm.PlayerMountHealth = "";
                         }
 
-                        MissionWeapon Offwi = agent.WieldedOffhandWeapon;
-                        if (!Offwi.IsEmpty && Offwi.IsShield())
+                        MissionWeapon offhandWeapon = agent.WieldedOffhandWeapon;
+                        if (!offhandWeapon.IsEmpty && offhandWeapon.IsShield())
                         {
-                            hvm.PlayerShieldHealth = Offwi.HitPoints.ToString() + "/" + Offwi.ModifiedMaxHitPoints.ToString();
+                            hvm.PlayerShieldHealth = offhandWeapon.HitPoints.ToString() + "/" + offhandWeapon.ModifiedMaxHitPoints.ToString();
                         }
                         else
                         {
