@@ -39,20 +39,19 @@ namespace ExpandCombatUI
         {
             // The map is keyed by human agents only, so a hit on a mount is credited to its rider.
             // A riderless mount gives null and is ignored.
-            Agent agent1 = agent.IsMount ? agent.RiderAgent : agent;
-            if (agent1 != null)
+            Agent target = agent.IsMount ? agent.RiderAgent : agent;
+            if (target != null)
             {
-                if (_agentStatusMap.ContainsKey(agent1))
+                if (_agentStatusMap.ContainsKey(target))
                 {
-                    _agentStatusMap[agent1].OnAgentHit();
+                    _agentStatusMap[target].OnAgentHit();
                 }
             }
         }
 
         public void OnAgentMount(Agent agent)
         {
-            bool containsKey = _agentStatusMap.ContainsKey(agent);
-            if (containsKey)
+            if (_agentStatusMap.ContainsKey(agent))
             {
                 _agentStatusMap[agent].HasMount = true;
             }
@@ -60,8 +59,7 @@ namespace ExpandCombatUI
 
         public void OnAgentDismount(Agent agent)
         {
-            bool containsKey = _agentStatusMap.ContainsKey(agent);
-            if (containsKey)
+            if (_agentStatusMap.ContainsKey(agent))
             {
                 _agentStatusMap[agent].HasMount = false;
             }
@@ -106,8 +104,8 @@ namespace ExpandCombatUI
         {
             // The second loop removes entries from _agentStatusMap. Enumerating a copy avoids the
             // InvalidOperationException a live Dictionary enumeration would throw.
-            Dictionary<Agent, AgentStatusVM> tampStatusMap = new Dictionary<Agent, AgentStatusVM>(_agentStatusMap);
-            foreach (KeyValuePair<Agent, AgentStatusVM> statusMapPair in tampStatusMap)
+            Dictionary<Agent, AgentStatusVM> statusMapCopy = new Dictionary<Agent, AgentStatusVM>(_agentStatusMap);
+            foreach (KeyValuePair<Agent, AgentStatusVM> statusMapPair in statusMapCopy)
             {
                 Agent key = statusMapPair.Key;
                 AgentStatusVM value = statusMapPair.Value;
@@ -163,7 +161,7 @@ namespace ExpandCombatUI
                 }
 
             }
-            foreach (KeyValuePair<Agent, AgentStatusVM> statusPair in tampStatusMap)
+            foreach (KeyValuePair<Agent, AgentStatusVM> statusPair in statusMapCopy)
             {
                 if (statusPair.Value._isRemoved)
                 {
