@@ -65,12 +65,12 @@ namespace ExpandCombatUI
                 if (rbmConfigType == null)
                     return;
                 bool tmppostureEnabled = false;
-                FieldInfo tmpFieldInfo = rbmConfigType.GetField("postureEnabled");
-                if (tmpFieldInfo != null) tmppostureEnabled = (bool)tmpFieldInfo.GetValue(null);
+                FieldInfo postureEnabledField = rbmConfigType.GetField("postureEnabled");
+                if (postureEnabledField != null) tmppostureEnabled = (bool)postureEnabledField.GetValue(null);
 
                 bool tmppostureGUIEnabled = false;
-                FieldInfo tmpFieldInfo2 = rbmConfigType.GetField("postureGUIEnabled");
-                if (tmpFieldInfo2 != null) tmppostureGUIEnabled = (bool)tmpFieldInfo2.GetValue(null);
+                FieldInfo postureGUIEnabledField = rbmConfigType.GetField("postureGUIEnabled");
+                if (postureGUIEnabledField != null) tmppostureGUIEnabled = (bool)postureGUIEnabledField.GetValue(null);
 
                 // Both the posture rule and its GUI must be on. A missing field counts as false.
                 postureEnabled = tmppostureEnabled & tmppostureGUIEnabled;
@@ -83,10 +83,10 @@ namespace ExpandCombatUI
                         Type PostureVisualVMType = RBMAIAssembly.GetType("RBMAI.PostureVisualVM", false);
                         if (PostureVisualVMType != null)
                         {
-                            MethodInfo RBMHasAgentoStatuInfo = PostureVisualVMType.GetMethod("get_ShowEnemyStatus");
-                            if (RBMHasAgentoStatuInfo != null)
+                            MethodInfo ShowEnemyStatus = PostureVisualVMType.GetMethod("get_ShowEnemyStatus");
+                            if (ShowEnemyStatus != null)
                             {
-                                harmony.Patch(RBMHasAgentoStatuInfo, new HarmonyMethod(typeof(RBMPatch).GetMethod("PostureVisualVMShowEnemyStatusPatch")));
+                                harmony.Patch(ShowEnemyStatus, new HarmonyMethod(typeof(RBMPatch).GetMethod("PostureVisualVMShowEnemyStatusPatch")));
                             }
                             MethodInfo EnemyName = PostureVisualVMType.GetMethod("get_EnemyName");
                             if (EnemyName != null)
