@@ -40,7 +40,7 @@ namespace ExpandCombatUI
         /// StringId of the character whose armour text is showing. The armour sums are recomputed
         /// only when this changes.
         /// </summary>
-        private string armorCharacterObject;
+        private string armorCharacterId;
         private MissionTime targetStatusMissionTime;
 
         public override void OnMissionTick(float dt)
@@ -121,9 +121,9 @@ namespace ExpandCombatUI
             targetStatusMissionTime = MissionTime.SecondsFromNow(1);
 
             //update armor
-            if (PlayerTarger.Character is CharacterObject character && character.StringId != armorCharacterObject)
+            if (PlayerTarger.Character is CharacterObject character && character.StringId != armorCharacterId)
             {
-                armorCharacterObject = character.StringId;
+                armorCharacterId = character.StringId;
                 int headArmor = (int)character.GetHeadArmorSum(false);
                 int bodyArmor = (int)character.GetBodyArmorSum(false);
                 int armArmor = (int)character.GetArmArmorSum(false);
